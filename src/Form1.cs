@@ -40,9 +40,8 @@ namespace RenroVia
         {
             string tempDir = Path.GetTempPath();
             string tempMsi = tempDir + "\\vcredist_x86.exe";
-            // Parent of the System folder, e.g. C:\Windows, to which "\system32\..." is appended
-            // below.
-            string sysPath = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.System)).ToString();
+            // The Windows folder, e.g. C:\Windows, to which "\system32\..." is appended.
+            string sysPath = Environment.GetEnvironmentVariable("SystemRoot");
 
             // delete exe if exists
             File.Delete(tempMsi);
@@ -70,7 +69,7 @@ namespace RenroVia
         {
             string tempDir = Path.GetTempPath();
             string tempMsi = tempDir + "\\rewire_setup.msi";
-            string sysPath = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.System)).ToString();
+            string sysPath = Environment.GetEnvironmentVariable("SystemRoot");
 
             // delete msi if exists
             File.Delete(tempMsi);
@@ -100,7 +99,7 @@ namespace RenroVia
             string tempDir = Path.GetTempPath();
             string tempZipFile = tempDir + "\\driverrs.zip";
             string tempDriverPath = tempDir + "\\driverrsdir";
-            string sysPath = Directory.GetParent(Environment.GetFolderPath(Environment.SpecialFolder.System)).ToString();
+            string sysPath = Environment.GetEnvironmentVariable("SystemRoot");
 
             //delete zip if exists
             File.Delete(tempZipFile);
@@ -138,7 +137,7 @@ namespace RenroVia
 
             if (winVersion == "not supported")
             {
-                log("\nDriver can only be installed on Windows 7,8,10");
+                log("\nDriver can only be installed on Windows 7,8,10\n");
                 return;
             }
 

@@ -27,7 +27,7 @@ namespace RenroVia.Stubs
                 int n = 0;
                 while (File.Exists(Path.Combine(infDir, "oem" + n + ".inf"))) n++;
                 File.Copy(inf, Path.Combine(infDir, "oem" + n + ".inf"));
-                Console.WriteLine("Processing inf :            " + Path.GetFileName(inf));
+                Console.WriteLine("Processing inf :            " + inf);
                 Console.WriteLine("Driver package added successfully.");
                 Console.WriteLine("Published name :            oem" + n + ".inf");
                 return 0;

@@ -1,3 +1,8 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Windows.Forms;
 using RenroVia;
 using Xunit;
 
@@ -11,6 +16,54 @@ namespace RenroVia.Tests
             string result = new Form1().ExecuteCommand("/bin/sh", "-c \"echo out; echo err >&2\"", "/");
 
             Assert.Equal("out\n\nerr\n", result);
+        }
+
+        [Fact]
+        public void InstallsDriverRuntimeAndApplicationOnWindows10()
+        {
+            string sysRoot = Install(new Version(10, 0), out string log);
+
+            Assert.Contains("Windows 10 detected\n", log);
+            Assert.Contains("\\driver\\win10\\Ambarella_Evaluation_Board_1.2.3.0.inf\nDriver package added successfully.", log);
+            Assert.Contains("Windows 10", File.ReadAllText(Path.Combine(sysRoot, "INF", "oem0.inf")));
+            Assert.True(File.Exists(Path.Combine(sysRoot, "Installer", "rewire_setup.msi")));
+            Assert.True(File.Exists(Path.Combine(sysRoot, "system32", "msvcr100.dll")));
+        }
+
+        [Fact]
+        public void SkipsDriverOnUnsupportedWindowsAndInstallsTheRest()
+        {
+            string sysRoot = Install(new Version(5, 1), out string log);
+
+            Assert.Contains("\nDriver can only be installed on Windows 7,8,10\nCopying Visual C++", log);
+            Assert.False(Directory.Exists(Path.Combine(sysRoot, "INF")));
+            Assert.True(File.Exists(Path.Combine(sysRoot, "Installer", "rewire_setup.msi")));
+            Assert.True(File.Exists(Path.Combine(sysRoot, "system32", "msvcr100.dll")));
+        }
+
+        // Runs Form1 as Program does, on a fresh copy of the stand-in Windows folder, until its log
+        // says the installation is complete; returns that folder.
+        private static string Install(Version osVersion, out string log)
+        {
+            typeof(Environment).GetField("os", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, new OperatingSystem(PlatformID.Unix, osVersion));
+            string sysRoot = Path.Combine(Path.GetTempPath(), "Windows-" + Guid.NewGuid());
+            Directory.CreateDirectory(Path.Combine(sysRoot, "system32"));
+            foreach (string stub in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Windows", "system32")))
+                File.Copy(stub, Path.Combine(sysRoot, "system32", Path.GetFileName(stub)));
+            Environment.SetEnvironmentVariable("SystemRoot", sysRoot);
+
+            using (Form1 form = new Form1())
+            {
+                form.Show();
+                Control logBox = form.Controls["panel1"].Controls["richTextBox1"];
+                Stopwatch clock = Stopwatch.StartNew();
+                while (!logBox.Text.Contains("Installation is now complete.") && clock.Elapsed.TotalSeconds < 60)
+                    Application.DoEvents();
+                log = logBox.Text;
+            }
+            Assert.Contains("Installation is now complete.", log);
+            return sysRoot;
         }
     }
 }
