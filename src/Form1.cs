@@ -9,6 +9,9 @@ namespace RenroVia
 {
     public partial class Form1 : Form
     {
+        // Set by ExecuteCommand when an installer step exits with a failure code.
+        private bool installFailed;
+
         public Form1()
         {
             InitializeComponent();
@@ -29,6 +32,11 @@ namespace RenroVia
                 installVcrun();
                 installSoftware();
                 Thread.Sleep(1000);
+                if (installFailed)
+                {
+                    log("\nInstallation failed; see the messages above.");
+                    return;
+                }
                 log("\nInstallation is now complete.");
                 log("\nYou can start the application by it's shortcut on the desktop.");
             });
@@ -198,15 +206,22 @@ namespace RenroVia
 
             System.Diagnostics.Process process = System.Diagnostics.Process.Start(startInfo);
 
-            // Both streams are read only after the process exits; the exit code is read but not
-            // returned.
-            process.WaitForExit();
-
+            // Both streams are read while the process runs, stderr in the background, so neither
+            // pipe can fill up and block the child.
+            System.Threading.Tasks.Task<string> stdErrorTask = process.StandardError.ReadToEndAsync();
             string stdOut = process.StandardOutput.ReadToEnd();
-            string stdError = process.StandardError.ReadToEnd();
+            string stdError = stdErrorTask.Result;
+            process.WaitForExit();
             int exitCode = process.ExitCode;
 
             process.Close();
+
+            // Any exit code but 0, or 3010 (done, restart pending), marks the installation failed.
+            if (exitCode != 0 && exitCode != 3010)
+            {
+                installFailed = true;
+                stdError += "\nExited with code " + exitCode + ".";
+            }
 
             // Stdout and stderr are joined by one newline, so a silent process still yields "\n".
             return ((string.IsNullOrEmpty(stdOut) ? "" : stdOut) + "\n" + (string.IsNullOrEmpty(stdError) ? "" : stdError));
