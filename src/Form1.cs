@@ -61,7 +61,7 @@ namespace RenroVia
             thisExe = System.Reflection.Assembly.GetExecutingAssembly();
             System.IO.Stream file = thisExe.GetManifestResourceStream("RenroVia.Resources.vcredist_x86.exe");
             byte[] bytes = new byte[file.Length];
-            file.Read(bytes, 0, (int)bytes.Length);
+            file.Read(bytes, 0, bytes.Length);
             File.WriteAllBytes(tempMsi, bytes);
 
             log("Installing Visual C++ Runtime 2010...\n");
@@ -89,7 +89,7 @@ namespace RenroVia
             thisExe = System.Reflection.Assembly.GetExecutingAssembly();
             System.IO.Stream file = thisExe.GetManifestResourceStream("RenroVia.Resources.rewire_setup.msi");
             byte[] bytes = new byte[file.Length];
-            file.Read(bytes, 0, (int)bytes.Length);
+            file.Read(bytes, 0, bytes.Length);
             File.WriteAllBytes(tempMsi, bytes);
 
             string msiExec = sysPath + "\\system32\\msiexec.exe";
@@ -126,7 +126,7 @@ namespace RenroVia
             thisExe = System.Reflection.Assembly.GetExecutingAssembly();
             System.IO.Stream file = thisExe.GetManifestResourceStream("RenroVia.Resources.driver.zip");
             byte[] bytes = new byte[file.Length];
-            file.Read(bytes, 0, (int)bytes.Length);
+            file.Read(bytes, 0, bytes.Length);
             File.WriteAllBytes(tempZipFile, bytes);
 
             log("Extracting driver...\n");
@@ -224,7 +224,7 @@ namespace RenroVia
             }
 
             // Stdout and stderr are joined by one newline, so a silent process still yields "\n".
-            return ((string.IsNullOrEmpty(stdOut) ? "" : stdOut) + "\n" + (string.IsNullOrEmpty(stdError) ? "" : stdError));
+            return stdOut + "\n" + stdError;
 
         }
 
