@@ -234,14 +234,8 @@ namespace RenroVia
             OperatingSystem os = Environment.OSVersion;
             //Get version information about the os.
             Version vs = os.Version;
-            int vi;
-            string vs1, vs2, vString;
 
-            vi = vs.Major;
-            vs1 = vi.ToString();
-            vs2 = vs.Minor.ToString();
-
-            vString = vs1 + "." + vs2;
+            string vString = vs.Major + "." + vs.Minor;
 
             // Versions 6.2 and 6.3 both map to "8", so one win8 driver folder serves both.
             if (vString == "6.1") return "7";
