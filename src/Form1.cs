@@ -48,8 +48,6 @@ namespace RenroVia
         {
             string tempDir = Path.GetTempPath();
             string tempMsi = tempDir + "\\vcredist_x86.exe";
-            // The Windows folder, e.g. C:\Windows, to which "\system32\..." is appended.
-            string sysPath = Environment.GetEnvironmentVariable("SystemRoot");
 
             // delete exe if exists
             File.Delete(tempMsi);
@@ -77,6 +75,7 @@ namespace RenroVia
         {
             string tempDir = Path.GetTempPath();
             string tempMsi = tempDir + "\\rewire_setup.msi";
+            // The Windows folder, e.g. C:\Windows, to which "\system32\..." is appended.
             string sysPath = Environment.GetEnvironmentVariable("SystemRoot");
 
             // delete msi if exists
