@@ -47,10 +47,10 @@ namespace RenroVia
         private void installVcrun()
         {
             string tempDir = Path.GetTempPath();
-            string tempMsi = tempDir + "\\vcredist_x86.exe";
+            string tempExe = tempDir + "\\vcredist_x86.exe";
 
             // delete exe if exists
-            File.Delete(tempMsi);
+            File.Delete(tempExe);
 
             log("Copying Visual C++ Runtime 2010 Installer...\n");
 
@@ -60,12 +60,12 @@ namespace RenroVia
             System.IO.Stream file = thisExe.GetManifestResourceStream("RenroVia.Resources.vcredist_x86.exe");
             byte[] bytes = new byte[file.Length];
             file.Read(bytes, 0, bytes.Length);
-            File.WriteAllBytes(tempMsi, bytes);
+            File.WriteAllBytes(tempExe, bytes);
 
             log("Installing Visual C++ Runtime 2010...\n");
 
             // execute installation
-            string result = ExecuteCommand(tempMsi, "/q",  tempDir);
+            string result = ExecuteCommand(tempExe, "/q",  tempDir);
             log(result.Trim());
             log("--------------------------------\n");
 
